@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 
 /*
  *  En este script se almacenan los enum utilizados en todo el juego
