@@ -81,7 +81,8 @@ public class GameTests
 		Run(10);
 		Assert.True(Shows("[Box] Bob"));
 		Assert.True(Shows("[Label] Ana? Is that you? I can barely hear you."));
-		Press(KeyCode.DownArrow);
+		Press(KeyCode.RightArrow);
+		Assert.Equal(1, player.position.x);
 		Assert.Equal(AnimState.CellPhone, Find<PlayerAnimator>().AnimationState);
 
 		Run(17);
