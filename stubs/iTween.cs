@@ -97,10 +97,11 @@ public class iTween : MonoBehaviour
 		{
 			var materials = target.Tree().Select(o => o.GetComponent<Renderer>()).Where(r => r != null).Select(r => r.material).ToArray();
 			var from = materials.Select(m => m.color.a).ToArray();
+			var alpha = Arg(args, "alpha");
 			return fraction =>
 			{
 				for(int i = 0; i < materials.Length; i++)
-					materials[i].color.a = from[i] + (Arg(args, "alpha") - from[i]) * fraction;
+					materials[i].color.a = from[i] + (alpha - from[i]) * fraction;
 			};
 		});
 	}
