@@ -153,7 +153,14 @@ namespace UnityEngine
 			}
 		}
 
-		public Vector3 forward => new Vector3((float)System.Math.Sin(localEulerAngles.y * System.Math.PI / 180), 0, (float)System.Math.Cos(localEulerAngles.y * System.Math.PI / 180));
+		public Vector3 forward
+		{
+			get
+			{
+				var angle = localEulerAngles.y * System.Math.PI / 180;
+				return new Vector3((float)System.Math.Sin(angle), 0, (float)System.Math.Cos(angle));
+			}
+		}
 
 		public Transform Find(string path)
 		{
