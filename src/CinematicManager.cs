@@ -60,7 +60,7 @@ public class CinematicManager : MonoBehaviour
 			{
 				yourName = PlayerPrefs.GetString("YourName");
 				lovedOne = PlayerPrefs.GetString("LovedOne");
-				GotoToEnd();
+				GoToEnd();
 
 				return;
 			}
@@ -93,7 +93,7 @@ public class CinematicManager : MonoBehaviour
 		}
 	}
 
-	private void GotoToEnd()
+	private void GoToEnd()
 	{
 		isEnd = true;
 
